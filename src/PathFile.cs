@@ -67,7 +67,7 @@ namespace eprintdll
 				string filename1;
 				for (int i=0;i<arrFiles.Length;i++) 
 				{	
-					filename1= arrStr[i].Substring(arrStr[i].LastIndexOf('\\')+1);
+					filename1= Path.GetFileName(arrStr[i]);
 					returnstr = returnstr+"<option>"+filename1+"</option>";
 				}
 			}

@@ -119,7 +119,7 @@ namespace eprintdll
 				Array.Sort(arrStr);
 				for (int i=0;i<fi.Length;i++) 
 				{
-					filename= arrStr[i].Substring(arrStr[i].LastIndexOf('\\')+1);
+					filename= Path.GetFileName(arrStr[i]);
 					if(filename.StartsWith(typeid+"_") && filename.EndsWith(".xml"))
 						returnstr = returnstr + "<option>"+filename+"</option>";
 				}
