@@ -1,5 +1,4 @@
 using System.IO;
-using System.Text;
 using System.Web;
 using System.Web.Hosting;
 using eprintdll;
