@@ -95,7 +95,7 @@ namespace eprintdll
 					for (i=0;i<i1;i++) 
 					{
 						object oSqlvalue = null;
-						oSqlvalue = SQLDR2.GetName(i);
+						oSqlvalue = SQLDR2[i] is DBNull ? null : SQLDR2[i];
 						if(oSqlvalue==null)
 							sReturn = sReturn+"<fcnull></fcnull>";
 						else 
@@ -120,6 +120,7 @@ namespace eprintdll
 			{
 				Console.WriteLine(e3.Message);
 				errstr = e3.Message;
+				sReturn = errstr;
 			}
 			myConnection2.Close();
 			return sReturn;
@@ -185,7 +186,7 @@ namespace eprintdll
 							sFieldName += jj;
 							displaylabel += jj;
 						}
-						colfield = colfield+"<field><fieldname>"+tmps+"</fieldname>";
+						colfield = colfield+"<field><fieldname>"+sFieldName+"</fieldname>";
 						//取字段类型
 						tmps = Convert.ToString(SQLDR2.GetFieldType(i));
 						tmps = tmps.ToLower();
@@ -219,7 +220,7 @@ namespace eprintdll
 					for (i=0;i<i1;i++) 
 					{
 						object oSqlvalue = null;
-						oSqlvalue = SQLDR2.GetName(i);
+						oSqlvalue = SQLDR2[i] is DBNull ? null : SQLDR2[i];
 						if(oSqlvalue==null)
 							sReturn = sReturn+"<fcnull></fcnull>";
 						else 
@@ -266,6 +267,7 @@ namespace eprintdll
 			{
 				Console.WriteLine(e3.Message);
 				errstr = e3.Message;
+				sReturn = errstr;
 			}
 			myConnection2.Close();
 			return sReturn;

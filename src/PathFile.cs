@@ -57,6 +57,8 @@ namespace eprintdll
 				
 				if(!djfilename.Equals(""))
 					fixedPath1 = sPath+djfilename;
+				if(!editeprint.isUnder(pubPath+"..", sPath) || !editeprint.isUnder(sPath, fixedPath1))
+					return returnstr;
 
 				DirectoryInfo files=new DirectoryInfo(fixedPath1);
 				FileInfo[] arrFiles=files.GetFiles();

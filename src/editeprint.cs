@@ -42,7 +42,7 @@ namespace eprintdll
 			}
 
 			if(strOperator.Equals("writefile"))
-				returnxml = writefile(PubFunction.fcTrans(pubXml), pubPath+pubFileName);
+				returnxml = writefile(pubXml, pubPath+pubFileName);
 
 			if(strOperator.Equals("delfile"))
 				returnxml = delfile(pubPath+pubFileName);
@@ -55,7 +55,7 @@ namespace eprintdll
 
 		}
 
-		private static bool isUnder(string sBase,string sTarget)
+		internal static bool isUnder(string sBase,string sTarget)
 		{
 			string sep = Path.DirectorySeparatorChar.ToString();
 			string fullBase = Path.GetFullPath(sBase);
@@ -72,17 +72,17 @@ namespace eprintdll
 			{
 				if(sXml != null)
 				{
-					sXml = "<?xml version=\"1.0\" encoding=\"gb2312\"?>"+sXml;
+					sXml = "<?xml version=\"1.0\" encoding=\"gb2312\"?>"+PubFunction.unescape(sXml);
 					byte[] myByte = Encoding.GetEncoding("GB2312").GetBytes(sXml.ToCharArray());
 
 					if(myByte!=null)
 					{
-						FileStream stream = new FileStream(sFile,FileMode.Create);
-						if(stream.CanWrite)
-						{
-							stream.Write(myByte,0,myByte.Length);
-							stream.Close();
-						}
+						using(FileStream stream = new FileStream(sFile,FileMode.Create))
+							if(stream.CanWrite)
+							{
+								stream.Write(myByte,0,myByte.Length);
+								stream.Close();
+							}
 					}
 				}
 			}

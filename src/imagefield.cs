@@ -51,10 +51,11 @@ namespace eprintdll
 		//读图像
 		private string readimage()
 		{
+			OleDbConnection myConnection = null;
 			try
 			{
 				string sConnstr = ConfigurationSettings.AppSettings["eprintsample"];
-				OleDbConnection myConnection = new OleDbConnection(sConnstr);
+				myConnection = new OleDbConnection(sConnstr);
 
 				myConnection.Open();
 	
@@ -67,7 +68,7 @@ namespace eprintdll
 				
 				if(SQLDR.Read())
 				{
-					byte[] imageValue = (byte[])SQLDR[sImgname];
+					byte[] imageValue = SQLDR[sImgname] as byte[];
 					if(imageValue!=null)
 						Response.BinaryWrite(imageValue);
 				}
@@ -79,6 +80,11 @@ namespace eprintdll
 			catch(Exception) 
 			{
 				
+			}
+			finally
+			{
+				if(myConnection!=null)
+					myConnection.Close();
 			}
 			
 			return "";

@@ -28,6 +28,8 @@ public class FileTests
 			Reflect.Call(new PathFile(null, "<root><path></path><name></name></root>", site + "common/"), "GetAllDjFileName"));
 		Assert.Equal("<option>c.xml</option>",
 			Reflect.Call(new PathFile(null, "<root><path></path><name>other/</name></root>", site + "common/"), "GetAllDjFileName"));
+		Assert.Equal("",
+			Reflect.Call(new PathFile(null, "<root><path></path><name>../other/</name></root>", site + "fceform/common/"), "GetAllDjFileName"));
 	}
 
 	[Fact]
@@ -35,8 +37,12 @@ public class FileTests
 	{
 		string folder = Make("fceform/djfile/");
 		editeprint edit = new editeprint("", site + "common/", "djfile/", "1", "1_a.xml", "/fceform/");
-		Assert.Equal("ok", Reflect.Call(edit, "writefile", PubFunction.fcTrans("%3Cform/%3E%u4E2D"), folder + "1_a.xml"));
+		Assert.Equal("ok", Reflect.Call(edit, "writefile", "%3Cform/%3E%u4E2D", folder + "1_a.xml"));
 		byte[] expected = Encoding.ASCII.GetBytes("<?xml version=\"1.0\" encoding=\"gb2312\"?><form/>").Concat(new byte[] { 0xD6, 0xD0 }).ToArray();
+		Assert.Equal(expected, File.ReadAllBytes(folder + "1_a.xml"));
+
+		// Text cut off inside an escape is refused and the saved design stays.
+		Assert.StartsWith("写格式设计文件发生如下错误：", (string)Reflect.Call(edit, "writefile", "%3Cform/%3E%u4E", folder + "1_a.xml"));
 		Assert.Equal(expected, File.ReadAllBytes(folder + "1_a.xml"));
 	}
 
