@@ -53,24 +53,24 @@ namespace eprintdll
 			try
 			{
 				string fixedPath = sPath+"fceform/";
-				string fixedPath1 = fixedPath+"djfile/";
+				string listPath = fixedPath+"djfile/";
 				
 				if(!djfilename.Equals(""))
-					fixedPath1 = sPath+djfilename;
-				if(!editeprint.isUnder(pubPath+"..", sPath) || !editeprint.isUnder(sPath, fixedPath1))
+					listPath = sPath+djfilename;
+				if(!editeprint.isUnder(pubPath+"..", sPath) || !editeprint.isUnder(sPath, listPath))
 					return returnstr;
 
-				DirectoryInfo files=new DirectoryInfo(fixedPath1);
+				DirectoryInfo files=new DirectoryInfo(listPath);
 				FileInfo[] arrFiles=files.GetFiles();
 				string[] arrStr=new string[arrFiles.Length];
 				for (int i=0;i<arrFiles.Length;i++) 
 					arrStr[i]=arrFiles[i].ToString();
 				Array.Sort(arrStr);
-				string filename1;
+				string filename;
 				for (int i=0;i<arrFiles.Length;i++) 
 				{	
-					filename1= Path.GetFileName(arrStr[i]);
-					returnstr = returnstr+"<option>"+filename1+"</option>";
+					filename= Path.GetFileName(arrStr[i]);
+					returnstr = returnstr+"<option>"+filename+"</option>";
 				}
 			}
 			catch(Exception)
