@@ -94,8 +94,7 @@ namespace eprintdll
 					
 					for (i=0;i<i1;i++) 
 					{
-						object oSqlvalue = null;
-						oSqlvalue = SQLDR2[i] is DBNull ? null : SQLDR2[i];
+						object oSqlvalue = SQLDR2[i] is DBNull ? null : SQLDR2[i];
 						if(oSqlvalue==null)
 							sReturn = sReturn+"<fcnull></fcnull>";
 						else 
@@ -161,23 +160,9 @@ namespace eprintdll
 					{
 				
 						tmps = SQLDR2.GetName(i);
-						string displaylabel = null;
-						string sWidth = null;
-						string sPrecision=null;
-					
-						try
-						{
-							displaylabel = tmps;
-							sWidth = "15";
-							sPrecision="0";
-						}
-						catch(Exception e)
-						{
-							displaylabel = tmps;
-							sWidth = "15";
-							sPrecision="0";	
-							Console.WriteLine(e.Message);
-						}
+						string displaylabel = tmps;
+						string sWidth = "15";
+						string sPrecision="0";
 					
 						tmps = tmps.ToLower();
 						string sFieldName = tmps;
@@ -219,8 +204,7 @@ namespace eprintdll
 					
 					for (i=0;i<i1;i++) 
 					{
-						object oSqlvalue = null;
-						oSqlvalue = SQLDR2[i] is DBNull ? null : SQLDR2[i];
+						object oSqlvalue = SQLDR2[i] is DBNull ? null : SQLDR2[i];
 						if(oSqlvalue==null)
 							sReturn = sReturn+"<fcnull></fcnull>";
 						else 

@@ -131,7 +131,7 @@ namespace eprintdll
 				else
 					outBuffer = aChar.ToString();
 			}
-			return outBuffer.ToString(); 
+			return outBuffer;
 		}
 
 		public static string tmptrans(string theString) 
@@ -205,7 +205,7 @@ namespace eprintdll
 					if(bChar.Equals("%5C"))
 						cChar="\\";
 					if(bChar.Equals("%22"))
-						cChar=Convert.ToString('\"');
+						cChar="\"";
 					
 					outbuff=outbuff+cChar;
 					x += 3;
