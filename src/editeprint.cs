@@ -81,7 +81,6 @@ namespace eprintdll
 							if(stream.CanWrite)
 							{
 								stream.Write(myByte,0,myByte.Length);
-								stream.Close();
 							}
 					}
 				}

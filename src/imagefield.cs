@@ -75,7 +75,6 @@ namespace eprintdll
 				
 				SQLDR.Close();
 				myCommand2.Dispose();
-				myConnection.Close();
 			}
 			catch(Exception) 
 			{
